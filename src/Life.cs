@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace GameClient
+{
+    /// <summary>The player's lives: a tap costs one, a merge gives one back, up to Max.</summary>
+    public class Life : MonoBehaviour
+    {
+        public const int Max = 5;
+        public int Value;
+    }
+}
