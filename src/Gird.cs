@@ -84,7 +84,10 @@ namespace GameClient
             }
         }
 
-        /// <summary>Then numbers fall, and empty cells fill, column 0 to 4 and bottom to top, from dropQueue, else at random.</summary>
+        /// <summary>
+        /// Merges the group into its first cell; the numbers fall and the empty cells fill, column 0 to 4
+        /// and bottom to top, from dropQueue, else at random.
+        /// </summary>
         private void Merge(List<Cell> group, int combo)
         {
             int merged = group[0].Value + 1;
