@@ -20,7 +20,7 @@ namespace GameClient
         /// <summary>Shows the page over the menu and begins the game in data: cells, score, life.</summary>
         public static void Show(JObject data)
         {
-            ((UIStack)UIMod<ModMenu>.Ins).Push(Ins.gameObject);
+            UIMod<ModMenu>.Ins.Push(Ins.gameObject);
             Ins.Score = (int)data["score"];
             Ins.Life.Value = (int)data["life"];
             Ins.Gird.BeginGame(data["cells"].ToObject<int[][]>());

@@ -227,7 +227,7 @@ namespace UI
             PlayerPrefsAES.SetBool(Defines.IS_TUTORIAL, true);
             Close();
             PlayerPrefsAES.SetString(Defines.Recover, "");
-            ((UIStack)UIMod<ModMenu>.Ins).Back(true);
+            UIMod<ModMenu>.Ins.Back(true);
         }
 
         private bool _fingerClicked = false;
@@ -249,7 +249,7 @@ namespace UI
             // it records the pass and sets the flag instead.
             if (PlayerPrefsAES.GetBool(Defines.IS_TUTORIAL))
             {
-                ((UIStack)UIMod<ModMenu>.Ins).Back(true);
+                UIMod<ModMenu>.Ins.Back(true);
                 PlayerPrefsAES.SetString(Defines.Recover, "");
             }
             else
