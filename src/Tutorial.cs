@@ -120,11 +120,9 @@ namespace UI
             SkipButton.gameObject.SetActive(true);
             Mask.gameObject.SetActive(true);
             Logo.SetActive(true);
-            var transform = Mask.transform;
             // Cancels the root canvas scale so the mask works in unscaled units. A root x scale of
             // 2 gives the mask a local scale of 0.5.
-            transform.SetUniformLocalScale(1 /
-                                           this.transform.root.localScale.x);
+            Mask.transform.SetUniformLocalScale(1 / transform.root.localScale.x);
             // Waits one frame so RectTransform sizes are laid out before they are read.
             yield return null;
             RectTransform maskRect = MaskPosition.GetComponent<RectTransform>();
@@ -151,14 +149,12 @@ namespace UI
             yield return WaitForFingerClick();
             target.OnClick();
 
-            RectTransform rect1 = MaskPosition.GetComponent<RectTransform>();
-            
             Finger.gameObject.SetActive(false);
             BaseTip.text = "";
             // Waits for the merge cascade from the second tap to finish before the mask widens
             // back to MaskPosition.
             yield return WaitForEndCycle();
-            yield return StartCoroutine(SetMask(rect1.rect.width, rect1.rect.height, rect1));
+            yield return StartCoroutine(SetMask(maskRect.rect.width, maskRect.rect.height, maskRect));
             Logo.SetActive(false);
             Finger.gameObject.SetActive(true);
             target = GameBoard.Ins.Gird.cells[2][1];
