@@ -61,7 +61,7 @@ namespace UI
             }
             recoverData.Add("cells", arr);
             recoverData.Add("score", 0);
-            recoverData.Add("life", 5);
+            recoverData.Add("life", Life.Max);
         }
         
         protected override void Awake()

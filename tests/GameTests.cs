@@ -66,7 +66,7 @@ public class GameTests
     [Fact]
     public void MergeSoundsFollowTheComboAndStayOnTheLastClip()
     {
-        Show(5).Gird.cells[0][2].OnClick();
+        Show(Life.Max).Gird.cells[0][2].OnClick();
         Frames();
         Assert.Equal("sound merge1\nsound merge2\nsound merge3\nsound merge3\n", log.ToString());
     }
@@ -84,7 +84,7 @@ public class GameTests
     [Fact]
     public void MergesFallAndDropInOrderAndTheGameIsSaved()
     {
-        GameBoard board = Show(5);
+        GameBoard board = Show(Life.Max);
         board.Gird.cells[0][2].OnClick();
         Frames();
         Assert.Equal(Life.Max, board.Life.Value);
@@ -96,7 +96,7 @@ public class GameTests
     [Fact]
     public void TapsDoNothingWhileACycleRuns()
     {
-        GameBoard board = Show(5);
+        GameBoard board = Show(Life.Max);
         board.Gird.cells[0][2].OnClick();
         board.Gird.cells[4][0].OnClick();
         Assert.Equal(4, board.Life.Value);
