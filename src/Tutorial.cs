@@ -26,7 +26,7 @@ namespace UI
         public Finger Finger;
         public GameObject Logo;
         public GameObject MaskPosition;
-        private Rect tmpRect;
+        private Rect lastRect;
         public GameObject TipFrame;
         public Button BackButton;
         private JObject recoverData = new JObject();
@@ -126,7 +126,7 @@ namespace UI
             // Waits one frame so RectTransform sizes are laid out before they are read.
             yield return null;
             RectTransform maskRect = MaskPosition.GetComponent<RectTransform>();
-            tmpRect = GetRect(maskRect.rect.width, maskRect.rect.height, maskRect);
+            lastRect = GetRect(maskRect.rect.width, maskRect.rect.height, maskRect);
             Cell cell = GameBoard.Ins.Gird.cells[2][3];
             RectTransform rect = cell.GetComponent<RectTransform>();
             // Highlights three cells wide centred on cell [2][3], which spans columns 2 to 4 for
@@ -293,20 +293,20 @@ namespace UI
 
         /// <summary>
         /// Eases the mask from the last rectangle to the new screen rectangle over 0.2 s. t / time
-        /// can pass 1 on the last frame, and Mathf.Lerp clamps it. tmpRect stores the end
+        /// can pass 1 on the last frame, and Mathf.Lerp clamps it. lastRect stores the end
         /// rectangle, which becomes the start of the next animation.
         /// </summary>
         private IEnumerator SetMask(float width,float height, RectTransform rect)
         {
-            Vector2 vector2 = new Vector2(width / 2, height / 2);
+            Vector2 halfSize = new Vector2(width / 2, height / 2);
             // The corners are the rect's local ± half size, which is centred only when the pivot
             // is at the centre, converted to screen pixels through the mask camera.
-            Vector3 l = Mask.Camera.WorldToScreenPoint(rect.TransformPoint(-vector2));
-            Vector3 r = Mask.Camera.WorldToScreenPoint(rect.TransformPoint(vector2));
+            Vector3 l = Mask.Camera.WorldToScreenPoint(rect.TransformPoint(-halfSize));
+            Vector3 r = Mask.Camera.WorldToScreenPoint(rect.TransformPoint(halfSize));
             
             float h = r.y - l.y;
             float w = r.x - l.x;
-            Rect r1 = new Rect(l.x, l.y, w, h);
+            Rect newRect = new Rect(l.x, l.y, w, h);
             
             float t = 0;
             float time = 0.2f;
@@ -315,25 +315,25 @@ namespace UI
                 t += Time.deltaTime;
                 
                 Mask.Set(new Rect(
-                    Mathf.Lerp(tmpRect.x,r1.x , t / time),
-                    Mathf.Lerp(tmpRect.y,r1.y , t / time), 
-                    Mathf.Lerp(tmpRect.width,r1.width , t / time),
-                    Mathf.Lerp(tmpRect.height,r1.height , t / time)
+                    Mathf.Lerp(lastRect.x,newRect.x , t / time),
+                    Mathf.Lerp(lastRect.y,newRect.y , t / time), 
+                    Mathf.Lerp(lastRect.width,newRect.width , t / time),
+                    Mathf.Lerp(lastRect.height,newRect.height , t / time)
                     ));
                 yield return null;
             }
 
-            tmpRect = r1;
+            lastRect = newRect;
         }
 
         /// <summary>
-        /// Same corner-to-screen conversion as SetMask, with no animation. It seeds tmpRect.
+        /// Same corner-to-screen conversion as SetMask, with no animation. It seeds lastRect.
         /// </summary>
         private Rect GetRect(float width, float height, RectTransform rect)
         {
-            Vector2 vector2 = new Vector2(width / 2, height / 2);
-            Vector3 l = Mask.Camera.WorldToScreenPoint(rect.TransformPoint(-vector2));
-            Vector3 r = Mask.Camera.WorldToScreenPoint(rect.TransformPoint(vector2));
+            Vector2 halfSize = new Vector2(width / 2, height / 2);
+            Vector3 l = Mask.Camera.WorldToScreenPoint(rect.TransformPoint(-halfSize));
+            Vector3 r = Mask.Camera.WorldToScreenPoint(rect.TransformPoint(halfSize));
             
             float h = r.y - l.y;
             float w = r.x - l.x;
