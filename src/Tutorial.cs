@@ -50,13 +50,13 @@ namespace UI
         private void InitData()
         {
             JArray arr = new JArray();
-            foreach (var intarr in cellsArray)
+            foreach (var row in cellsArray)
             {
-                JArray tmparr = new JArray();
-                arr.Add(tmparr);
-                foreach (int i in intarr)
+                JArray rowArray = new JArray();
+                arr.Add(rowArray);
+                foreach (int number in row)
                 {
-                    tmparr.Add(i);
+                    rowArray.Add(number);
                 }
             }
             recoverData.Add("cells", arr);
