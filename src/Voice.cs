@@ -11,7 +11,7 @@ namespace UI
     public class Voice : MonoBehaviour
     {
         private AudioPlayer _sfxPlayer;
-        public UnityEngine.AudioClip[] mergeVoice;
+        public AudioClip[] mergeVoice;
         public string gameOverVoice = "Audio/gameover";
         public Gird Gird;
         public GameBoard GameBoard;
